@@ -40,7 +40,7 @@ public class CloudKidController : MonoBehaviour
         // The rose is loaded from Resources by the prefab's name, so that name must exist under a
         // Resources folder.
         GameObject prefabs = Resources.Load(rose.name) as GameObject;
-        Instantiate(prefabs);                       //spawn giant rose
-        rose.transform.position = transform.position;      //change giant rose to match cloud kids position
+        GameObject spawned = Instantiate(prefabs);                       //spawn giant rose
+        spawned.transform.position = transform.position;      //change giant rose to match cloud kids position
     }
 }

@@ -141,9 +141,7 @@ public class GameInfo : MonoBehaviour
             }
             else
             {
-                // The Length - 1 bound with an exclusive int Range means the last array entry is
-                // never picked.
-                GameObject prefabs = Resources.Load("Obsticles/" + obsticles[Random.Range(0, obsticles.Length - 1)].name) as GameObject;
+                GameObject prefabs = Resources.Load("Obsticles/" + obsticles[Random.Range(0, obsticles.Length)].name) as GameObject;
                 Instantiate(prefabs, transform.position, Quaternion.Euler(0, 0, 0));       //spawn random obsticle
 
                 if (Random.value > 0.5f)         //50 / 50 change to spawn rose
