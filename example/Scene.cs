@@ -222,6 +222,11 @@ public class Scene
         return Object.FindObjectsOfType<GameObject>().Concat(built).Where(gameObject => gameObject.name == name).Distinct();
     }
 
+    Button FindButton(string name)
+    {
+        return FindAll(name).Select(gameObject => gameObject.GetComponent<Button>()).FirstOrDefault(button => button != null);
+    }
+
     public void Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -266,7 +271,7 @@ public class Scene
     // A press reaches only a shown, usable button: the click sound, then what the scene wires to it.
     void Click(string name)
     {
-        Button button = Find(name)?.GetComponent<Button>();
+        Button button = FindButton(name);
         if (button == null || !clicks.ContainsKey(name) || !button.gameObject.activeInHierarchy || !button.interactable || !button.enabled)
         {
             Console.WriteLine(name + " can't be pressed");
@@ -304,7 +309,7 @@ public class Scene
             if (found == null)
                 continue;
             Type type = arg == null ? null : found.GetParameters()[0].ParameterType;
-            found.Invoke(behaviour, arg == null ? null : new[] { type == typeof(Button) ? Find(arg).GetComponent<Button>() : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) });
+            found.Invoke(behaviour, arg == null ? null : new[] { type == typeof(Button) ? FindButton(arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) });
             return;
         }
         Console.WriteLine("no " + name + " with " + method);
