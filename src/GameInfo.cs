@@ -88,6 +88,7 @@ public class GameInfo : MonoBehaviour
             // scheduled again for each extra rose.
             CheckRoses();
             endHouseSpawned = true;             //stop player from spawning(or avatar if has been unlocked)
+            CancelInvoke("RoseObsticleSpawn");  //stop the rose obs timer, play starts it again
             Invoke("ResetObjects", 5f);         //call reset functions in 5 seconds
             Invoke("SpawnHouse", 3.5f);         //call spawn house function in 3.5 seconds
         }
@@ -99,9 +100,6 @@ public class GameInfo : MonoBehaviour
     //public function called by figb object when it has been collected
     public void AddRose(int addRoses)
 	{
-        // This checks the count before the reward roses are added.
-        CheckRoses();
-
         //play audio
         if (!audioSrcSFX.isPlaying)
         {
@@ -110,6 +108,7 @@ public class GameInfo : MonoBehaviour
         }
 
         roses += addRoses;        //increment roses
+        CheckRoses();             //unlock the reward if the new total reaches the goal
 
         roseScore.text = roses.ToString();              //set new rose score text
         rosesCollected.text = roseScore.text;           //set new rose score text

@@ -103,6 +103,7 @@ public class RoseRewards : MonoBehaviour
             btn.interactable = true;                //enable interactions
 		}
 
+        endGameReward.enabled = true;                           //the prize button can be claimed again
         PlayerPrefs.SetString("CollectReward", "False");       //player pref to keep track of if the player can claim reward
         PlayerPrefs.SetString("RewardUnlocked", "False");        //player can unlock avatar
     }
