@@ -39,8 +39,8 @@ public class CloudKidController : MonoBehaviour
         dropRose = false;                                  //end drop
         // The rose is loaded from Resources by the prefab's name, so that name must exist under a
         // Resources folder.
-        GameObject prefabs = Resources.Load(rose.name) as GameObject;
-        GameObject spawned = Instantiate(prefabs);                       //spawn giant rose
+        GameObject prefab = Resources.Load(rose.name) as GameObject;
+        GameObject spawned = Instantiate(prefab);                       //spawn giant rose
         spawned.transform.position = transform.position;      //change giant rose to match cloud kids position
     }
 }

@@ -134,14 +134,14 @@ public class GameInfo : MonoBehaviour
             if (spawnRoseObs)
             {
                 // Int Random.Range excludes 3, so only prefabs 1 and 2 are chosen.
-                GameObject prefabs = Resources.Load("RoseObsticles/SpawnedRoseObsticle" + Random.Range(1, 3)) as GameObject;
-                Instantiate(prefabs, transform.position, Quaternion.Euler(0, 0, 0));
+                GameObject prefab = Resources.Load("RoseObsticles/SpawnedRoseObsticle" + Random.Range(1, 3)) as GameObject;
+                Instantiate(prefab, transform.position, Quaternion.Euler(0, 0, 0));
                 spawnRoseObs = false;
             }
             else
             {
-                GameObject prefabs = Resources.Load("Obsticles/" + obsticles[Random.Range(0, obsticles.Length)].name) as GameObject;
-                Instantiate(prefabs, transform.position, Quaternion.Euler(0, 0, 0));       //spawn random obsticle
+                GameObject prefab = Resources.Load("Obsticles/" + obsticles[Random.Range(0, obsticles.Length)].name) as GameObject;
+                Instantiate(prefab, transform.position, Quaternion.Euler(0, 0, 0));       //spawn random obsticle
 
                 if (Random.value > 0.5f)         //50 / 50 change to spawn rose
                 {
