@@ -203,7 +203,7 @@ public class Scene
         GameObject gameObject = Obj(name, x: x);
         var background = gameObject.AddComponent<BackgroundController>();
         background.rectTrans = gameObject.AddComponent<RectTransform>();
-        background.rectTrans.rect = new Rect { width = Screen.width, height = Screen.height };
+        background.rectTrans.rect = new Rect { width = Screen.width };
         background.sprite = gameObject.AddComponent<Image>();
         background.backgrounds = new[] { Art("day"), Art("dusk"), Art("night") };
         background.sprite.sprite = background.backgrounds[0];
